@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.Generic;
+using System.Reflection;
+using Mono.Cecil;
+
+namespace GenerativeDesign.AssemblyInspector.Resolvers
+{
+    /// <summary>
+    /// Resolves Cecil references against assemblies already loaded in the current AppDomain,
+    /// reading each one from its file location.
+    /// </summary>
+    public sealed class RuntimeAssemblyResolver : IAssemblyResolver, IDisposable
+    {   
+        private readonly Dictionary<string, Assembly> cachedAssemblies;
+
+        public RuntimeAssemblyResolver()
+        {
+            cachedAssemblies = new Dictionary<string, Assembly>();
+        }
+
+        public void Dispose()
+        {
+            cachedAssemblies.Clear();
+        }
+
+        public AssemblyDefinition Resolve(AssemblyNameReference name)
+        {
+            if (name is null)
+            {
+                throw new ArgumentNullException(nameof(name));
+            }
+
+            // A null result tells Cecil the reference could not be resolved. It is not thrown as
+            // an error.
+            if (!TryGetAssembly(name, out Assembly assembly) || assembly is null)
+            {
+                return null;
+            }
+
+            return AssemblyDefinition.ReadAssembly(assembly.Location);
+        }
+
+        public AssemblyDefinition Resolve(AssemblyNameReference name, ReaderParameters parameters)
+        {
+            if (name is null)
+            {
+                throw new ArgumentNullException(nameof(name));
+            }
+ 
+            if (parameters is null)
+            {
+                throw new ArgumentNullException(nameof(parameters));
+            }
+
+            if (!TryGetAssembly(name, out Assembly assembly) || assembly is null)
+            {
+                return null;
+            }
+
+            return AssemblyDefinition.ReadAssembly(assembly.Location, parameters);
+        }
+
+        /// <summary>
+        /// Keys by simple name only, without extension and case-insensitively, so version and
+        /// public key are ignored.
+        /// </summary>
+        private bool TryGetAssembly(AssemblyNameReference name, out Assembly assembly)
+        {   
+            var assFileName = Path.GetFileNameWithoutExtension(name.Name);
+            
+            if (cachedAssemblies.TryGetValue(assFileName, out assembly))
+            {
+                return true;
+            }
+
+            // Dynamic assemblies and ones without a file location are skipped because there is no
+            // file for Cecil to read.
+            assembly = AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => !a.IsDynamic
+                    && !string.IsNullOrWhiteSpace(a.Location)
+                    && Path.GetFileNameWithoutExtension(a.Location).Equals(assFileName, StringComparison.InvariantCultureIgnoreCase))
+                .FirstOrDefault();
+
+            // Misses are cached as null too, so an assembly loaded later is never found by this
+            // instance until Dispose clears the cache.
+            cachedAssemblies.Add(assFileName, assembly);
+
+            return assembly != default;
+        }
+    }
+}
