@@ -1,0 +1,7 @@
+// Stand-in for the host's Autodesk.DesignScript.Geometry.IndexGroup, which no registry here serves: src/ only compares types with it.
+namespace Autodesk.DesignScript.Geometry
+{
+    public class IndexGroup
+    {
+    }
+}
