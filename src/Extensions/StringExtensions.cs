@@ -23,9 +23,9 @@ namespace GenerativeDesign.AssemblyInspector.Extensions
                 return new string[] { };
             }
 
-            // Start and end are escaped, so they are matched literally. For example, "[a][b]" with
-            // "[" and "]" gives "a" and "b".
-            var regex = new Regex(Regex.Escape(start) + "(.*?)" + Regex.Escape(end));
+            // Start and end are escaped, so they are matched literally, and '.' matches line breaks
+            // too. For example, "[a][b]" with "[" and "]" gives "a" and "b".
+            var regex = new Regex(Regex.Escape(start) + "(.*?)" + Regex.Escape(end), RegexOptions.Singleline);
             MatchCollection matches = regex.Matches(text);
 
             if (matches.Count == 0)

@@ -63,12 +63,12 @@ namespace GenerativeDesign.AssemblyInspector.Resolvers
         }
 
         /// <summary>
-        /// Keys by simple name only, without extension and case-insensitively, so version and
-        /// public key are ignored.
+        /// Keys by simple name only, which carries no file extension and may hold dots, and matches
+        /// it case-insensitively to a file name, so version and public key are ignored.
         /// </summary>
         private bool TryGetAssembly(AssemblyNameReference name, out Assembly assembly)
         {   
-            var assFileName = Path.GetFileNameWithoutExtension(name.Name);
+            var assFileName = name.Name;
             
             if (cachedAssemblies.TryGetValue(assFileName, out assembly))
             {

@@ -1,0 +1,8 @@
+using Dynamo.Graph.Nodes;
+
+namespace GenerativeDesign.AssemblyInspector.Tests
+{
+    public class SampleNode : NodeModel
+    {
+    }
+}
