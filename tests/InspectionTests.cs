@@ -53,6 +53,8 @@ namespace GenerativeDesign.AssemblyInspector.Tests
             Assert.True(new ReturnsValidOutputType(Samples.Details("Greeting"), node).Check(loader));
             Assert.True(new ReturnsValidOutputType(Samples.Details("Numbers"), node).Check(loader));
             Assert.False(new ReturnsValidOutputType(Samples.Details("Anything"), node).Check(loader));
+            Assert.True(new ReturnsValidOutputType(new FunctionDetails(typeof(Samples).Assembly.Location, typeof(Samples).FullName + "/Nested", "Greeting"), node).Check(loader));
+            Assert.False(new ReturnsValidOutputType(new FunctionDetails(typeof(Samples).Assembly.Location, "No.Such.Type", "Greeting"), node).Check(loader));
         }
 
         [Fact]

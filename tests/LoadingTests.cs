@@ -42,6 +42,7 @@ namespace GenerativeDesign.AssemblyInspector.Tests
             using var resolver = new RuntimeAssemblyResolver();
 
             Assert.Equal("Mono.Cecil", resolver.Resolve(new AssemblyNameReference("Mono.Cecil", null))?.Name.Name);
+            Assert.Same(resolver.Resolve(new AssemblyNameReference("Mono.Cecil", null)), resolver.Resolve(new AssemblyNameReference("Mono.Cecil", null), new ReaderParameters()));
             Assert.Null(resolver.Resolve(new AssemblyNameReference("No.Such.Assembly", null)));
         }
 

@@ -30,5 +30,10 @@ namespace GenerativeDesign.AssemblyInspector.Tests
         public static int Generic<T>() => Target();
 
         public static bool CallsEqualsIgnoreCase() => "a".EqualsIgnoreCase("b");
+
+        public static class Nested
+        {
+            public static string Greeting() => "hello";
+        }
     }
 }

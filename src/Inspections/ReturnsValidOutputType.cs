@@ -39,9 +39,15 @@ namespace GenerativeDesign.AssemblyInspector.Inspections
             }
 
             var typeRef = assemblyDefinition.MainModule.GetType(functionDetails.TypeFullName);
-            // Goes from Cecil metadata to a runtime Type through the assembly-qualified name,
-            // which needs the assembly to be loadable at runtime.
-            var refType = System.Type.GetType(typeRef.FullName + ", " + typeRef.Module.Assembly.FullName);
+            // Goes from Cecil metadata to a runtime Type through the assembly-qualified name, with
+            // nested types joined by '+', which needs the assembly to be loadable at runtime. A type
+            // that is not found either way fails the check.
+            var refType = typeRef is null ? null : System.Type.GetType(typeRef.FullName.Replace('/', '+') + ", " + typeRef.Module.Assembly.FullName);
+            if (refType is null)
+            {
+                return false;
+            }
+
             var mem = refType.GetMember(functionDetails.Name).FirstOrDefault();
             // Methods use their return type and properties their property type. The first member
             // with the name wins when there are overloads.

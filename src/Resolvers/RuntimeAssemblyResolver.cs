@@ -9,20 +9,28 @@ namespace GenerativeDesign.AssemblyInspector.Resolvers
 {
     /// <summary>
     /// Resolves Cecil references against assemblies already loaded in the current AppDomain,
-    /// reading each one from its file location.
+    /// reading each one once from its file location.
     /// </summary>
     public sealed class RuntimeAssemblyResolver : IAssemblyResolver, IDisposable
     {   
         private readonly Dictionary<string, Assembly> cachedAssemblies;
+        private readonly Dictionary<string, AssemblyDefinition> cachedDefinitions;
 
         public RuntimeAssemblyResolver()
         {
             cachedAssemblies = new Dictionary<string, Assembly>();
+            cachedDefinitions = new Dictionary<string, AssemblyDefinition>();
         }
 
         public void Dispose()
         {
             cachedAssemblies.Clear();
+            foreach (AssemblyDefinition definition in cachedDefinitions.Values)
+            {
+                definition.Dispose();
+            }
+
+            cachedDefinitions.Clear();
         }
 
         public AssemblyDefinition Resolve(AssemblyNameReference name)
@@ -39,7 +47,13 @@ namespace GenerativeDesign.AssemblyInspector.Resolvers
                 return null;
             }
 
-            return AssemblyDefinition.ReadAssembly(assembly.Location);
+            if (!cachedDefinitions.TryGetValue(name.Name, out AssemblyDefinition definition))
+            {
+                definition = AssemblyDefinition.ReadAssembly(assembly.Location);
+                cachedDefinitions.Add(name.Name, definition);
+            }
+
+            return definition;
         }
 
         public AssemblyDefinition Resolve(AssemblyNameReference name, ReaderParameters parameters)
@@ -59,7 +73,13 @@ namespace GenerativeDesign.AssemblyInspector.Resolvers
                 return null;
             }
 
-            return AssemblyDefinition.ReadAssembly(assembly.Location, parameters);
+            if (!cachedDefinitions.TryGetValue(name.Name, out AssemblyDefinition definition))
+            {
+                definition = AssemblyDefinition.ReadAssembly(assembly.Location, parameters);
+                cachedDefinitions.Add(name.Name, definition);
+            }
+
+            return definition;
         }
 
         /// <summary>
