@@ -38,15 +38,15 @@ namespace GenerativeDesign.AssemblyInspector
             }
 
             string assemblyPath = Assembly;
-            string assFileName = Path.GetFileName(assemblyPath);
+            string assemblyFileName = Path.GetFileName(assemblyPath);
            
-            if (!System.IO.File.Exists(assemblyPath) 
-                && !string.IsNullOrEmpty(assFileName))
+            if (!File.Exists(assemblyPath) 
+                && !string.IsNullOrEmpty(assemblyFileName))
             {
                 // If assembly is provided but is not full path try to resolve previously loaded
                 assemblyPath = AppDomain.CurrentDomain.GetAssemblies()
-                    .Where(ass => !ass.IsDynamic && !string.IsNullOrEmpty(ass.Location))
-                    .Where((ass) => Path.GetFileName(ass.Location).Equals(assFileName, StringComparison.InvariantCultureIgnoreCase))
+                    .Where(loaded => !loaded.IsDynamic && !string.IsNullOrEmpty(loaded.Location))
+                    .Where(loaded => Path.GetFileName(loaded.Location).Equals(assemblyFileName, StringComparison.InvariantCultureIgnoreCase))
                     .FirstOrDefault()?
                     .Location;
             }

@@ -29,7 +29,7 @@ namespace GenerativeDesign.AssemblyInspector
             // first case-insensitive full-name match is returned, or null when none matches.
             return assembly.MainModule.GetTypes()
                 .SelectMany(t => t.Methods)
-                .Where(mRef => mRef.FullName.Equals(fullName, StringComparison.InvariantCultureIgnoreCase))
+                .Where(method => method.FullName.Equals(fullName, StringComparison.InvariantCultureIgnoreCase))
                 .FirstOrDefault();
         }
 
@@ -49,7 +49,7 @@ namespace GenerativeDesign.AssemblyInspector
             // different types all come back; the list is empty when nothing matches.
             return assembly.MainModule.GetTypes()
                 .SelectMany(t => t.Methods)
-                .Where(mRef => mRef.Name.Equals(name, StringComparison.InvariantCultureIgnoreCase))
+                .Where(method => method.Name.Equals(name, StringComparison.InvariantCultureIgnoreCase))
                 .ToList();
         }
 

@@ -26,7 +26,7 @@ namespace GenerativeDesign.AssemblyInspector.Inspections
             foreach (var inspection in inspections)
             {
                 // Null entries are skipped rather than counted as failures.
-                if(inspection != null && inspection.Check(assemblyDefinitionLoader))
+                if(inspection is not null && inspection.Check(assemblyDefinitionLoader))
                 {
                     return true;
                 }

@@ -37,10 +37,10 @@ namespace GenerativeDesign.AssemblyInspector.Inspections
                 return false;
             }
 
-            foreach (var refAss in referencedAssemblies)
+            foreach (var referencedAssembly in referencedAssemblies)
             {
                 // This is a substring test on the reference name, not an exact match.
-                if (hostApplicationDependencies.Any(refAss.Name.Contains))
+                if (hostApplicationDependencies.Any(referencedAssembly.Name.Contains))
                 {
                     return true;
                 }

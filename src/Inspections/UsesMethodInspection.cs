@@ -63,7 +63,7 @@ namespace GenerativeDesign.AssemblyInspector.Inspections
             // The first method with the matching name is taken, case-insensitively, so overloads
             // beyond the first are not inspected.
             return typeDefinition.Methods
-                .FirstOrDefault(mRef => mRef.Name.EqualsIgnoreCase(inputMethod.Name));
+                .FirstOrDefault(method => method.Name.EqualsIgnoreCase(inputMethod.Name));
         }
 
         public bool Check(IAssemblyDefinitionLoader assemblyDefinitionLoader)

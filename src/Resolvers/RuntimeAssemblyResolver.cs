@@ -88,9 +88,7 @@ namespace GenerativeDesign.AssemblyInspector.Resolvers
         /// </summary>
         private bool TryGetAssembly(AssemblyNameReference name, out Assembly assembly)
         {   
-            var assFileName = name.Name;
-            
-            if (cachedAssemblies.TryGetValue(assFileName, out assembly))
+            if (cachedAssemblies.TryGetValue(name.Name, out assembly))
             {
                 return true;
             }
@@ -100,14 +98,14 @@ namespace GenerativeDesign.AssemblyInspector.Resolvers
             assembly = AppDomain.CurrentDomain.GetAssemblies()
                 .Where(a => !a.IsDynamic
                     && !string.IsNullOrWhiteSpace(a.Location)
-                    && Path.GetFileNameWithoutExtension(a.Location).Equals(assFileName, StringComparison.InvariantCultureIgnoreCase))
+                    && Path.GetFileNameWithoutExtension(a.Location).Equals(name.Name, StringComparison.InvariantCultureIgnoreCase))
                 .FirstOrDefault();
 
             // Misses are cached as null too, so an assembly loaded later is never found by this
             // instance until Dispose clears the cache.
-            cachedAssemblies.Add(assFileName, assembly);
+            cachedAssemblies.Add(name.Name, assembly);
 
-            return assembly != default;
+            return assembly is not null;
         }
     }
 }
