@@ -22,7 +22,7 @@ namespace GenerativeDesign.AssemblyInspector
 
             if (string.IsNullOrWhiteSpace(fullName))
             {
-                throw new ArgumentException($"Cannot be null or empty", nameof(fullName));
+                throw new ArgumentException("Cannot be null or empty", nameof(fullName));
             }
 
             // GetTypes includes nested types, so methods of inner classes match too. Only the
@@ -42,7 +42,7 @@ namespace GenerativeDesign.AssemblyInspector
 
             if (string.IsNullOrWhiteSpace(name))
             {
-                throw new ArgumentException($"Cannot be null or empty", nameof(name));
+                throw new ArgumentException("Cannot be null or empty", nameof(name));
             }
 
             // Matches the short name across all types, so overloads and same-named methods in

@@ -38,28 +38,28 @@ namespace GenerativeDesign.AssemblyInspector.Inspections
                 return false;
             }
 
-            var typeRef = assemblyDefinition.MainModule.GetType(functionDetails.TypeFullName);
+            var typeDefinition = assemblyDefinition.MainModule.GetType(functionDetails.TypeFullName);
             // Goes from Cecil metadata to a runtime Type through the assembly-qualified name, with
             // nested types joined by '+', which needs the assembly to be loadable at runtime. A type
             // that is not found either way fails the check.
-            var refType = typeRef is null ? null : System.Type.GetType(typeRef.FullName.Replace('/', '+') + ", " + typeRef.Module.Assembly.FullName);
-            if (refType is null)
+            var runtimeType = typeDefinition is null ? null : Type.GetType(typeDefinition.FullName.Replace('/', '+') + ", " + typeDefinition.Module.Assembly.FullName);
+            if (runtimeType is null)
             {
                 return false;
             }
 
-            var mem = refType.GetMember(functionDetails.Name).FirstOrDefault();
+            var member = runtimeType.GetMember(functionDetails.Name).FirstOrDefault();
             // Methods use their return type and properties their property type. The first member
             // with the name wins when there are overloads.
-            var t = (mem as MethodInfo)?.ReturnType ?? (mem as PropertyInfo)?.PropertyType;
-            if (t is not null && t.IsGenericType)
+            var returnType = (member as MethodInfo)?.ReturnType ?? (member as PropertyInfo)?.PropertyType;
+            if (returnType is not null && returnType.IsGenericType)
             {
                 // Generic types are reduced to their innermost first type argument. For example,
                 // List<List<Point>> is checked as Point.
-                t = getGenericBaseType(t);
+                returnType = GetGenericBaseType(returnType);
             }
 
-            if (t is not null && (SupportedType(t)))
+            if (returnType is not null && SupportedType(returnType))
             {
                 return true;
             }
@@ -85,11 +85,11 @@ namespace GenerativeDesign.AssemblyInspector.Inspections
         /// Follows only the first generic argument at each level, so the second type of a
         /// two-parameter generic is never checked.
         /// </summary>
-        private static Type getGenericBaseType(Type type)
+        private static Type GetGenericBaseType(Type type)
         {
             if (type.IsGenericType)
             {
-                type = getGenericBaseType(type.GetGenericArguments().First());
+                type = GetGenericBaseType(type.GetGenericArguments().First());
             }
             return type;
         }

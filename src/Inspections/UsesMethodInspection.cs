@@ -24,7 +24,7 @@ namespace GenerativeDesign.AssemblyInspector.Inspections
         {
             if (string.IsNullOrWhiteSpace(methodName))
             {
-                throw new ArgumentException($"Cannot be null or empty", nameof(methodName));
+                throw new ArgumentException("Cannot be null or empty", nameof(methodName));
             }
 
             this.methodName = methodName;
